@@ -1,0 +1,59 @@
+using UnityEngine;
+using UnityEngine.Localization;
+
+namespace LORMEVIA.Gameplay.Evolution
+{
+    /// <summary>
+    /// ScriptableObject-описание одного узла дерева эволюции. Создаётся
+    /// через Assets > Create > LORMEVIA > Evolution Node.
+    /// </summary>
+    [CreateAssetMenu(fileName = "EvolutionNode", menuName = "LORMEVIA/Evolution Node")]
+    public class EvolutionNodeSO : ScriptableObject
+    {
+        [Header("Идентификация")]
+        public string DisplayName;
+        public string Category;
+        
+        [Header("Ветка (для Импульсов от событий)")]
+        [Tooltip("К какой ветке относится узел. Нужна только узлам, которые стоят очки адаптации; остальным оставь None.")]
+        public EvolutionBranch Branch = EvolutionBranch.None;
+        
+        [Header("Информация для панели деталей")]
+        public Sprite Icon;
+        [Header("Спрайт для смены спрайта организма")]
+        public Sprite changeSprite;
+        [TextArea]
+        public string Description;
+        [Tooltip("Каждая строка — один эффект для отображения, например \"+50% скорость движения\".")]
+        public LocalizedString[] Effects;
+        public string[] EffectsValues;
+        
+        [Header("Требования и стоимость")]
+        public bool IsStarter;
+        public float EnergyCost;
+        public float GeneticsCost;
+        public float AdaptationCost;
+        public EvolutionNodeSO[] RequiredNodes;
+
+        [Header("Реальный эффект на экономику — прирост в секунду после покупки")]
+        [Tooltip("Насколько этот узел увеличивает выработку энергии в секунду (0, если не влияет).")]
+        public float EnergyRateBonus;
+        [Tooltip("Насколько этот узел увеличивает выработку генетического материала в секунду.")]
+        public float GeneticsRateBonus;
+
+        [Header("Поведение организмов")]
+        [Tooltip("Насколько этот узел тянет организмы к сферам энергии: 0 — не влияет, 1 — плывут прямо к ближайшей сфере. Значения купленных узлов складываются, итог не больше 1.")]
+        [Range(0f, 1f)]
+        public float OrganismSeekBonus;
+
+        [Header("Область клика")]
+        [Tooltip("Уровень области клика: 0 — без улучшения, 1 — 32px, 2 — 64px, 3 — 128px.")]
+        [Range(0, 3)]
+        public int ClickAreaLevel;
+
+        [Header("Визуал кнопки в дереве — спрайты по состояниям")]
+        public Sprite LockedSprite;
+        public Sprite AvailableSprite;
+        public Sprite PurchasedSprite;
+    }
+}

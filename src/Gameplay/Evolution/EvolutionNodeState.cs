@@ -1,0 +1,9 @@
+namespace LORMEVIA.Gameplay.Evolution
+{
+    public enum EvolutionNodeState
+    {
+        Locked,
+        Available,
+        Purchased
+    }
+}
