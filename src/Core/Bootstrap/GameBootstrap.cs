@@ -27,6 +27,7 @@ namespace LORMEVIA.Core.Bootstrap
         {
             container.Register(new SceneLoader());
             var settings = new SettingsService(audioMixer);
+            settings.ApplyAudio();
             container.Register(settings);
             container.Register(new LocalizationService(settings));
 

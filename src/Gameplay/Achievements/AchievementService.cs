@@ -30,7 +30,7 @@ namespace LORMEVIA.Gameplay.Achievements
         {
             _tree = tree;
             _events = events;
-            _achievements = Resources.LoadAll<AchievementSO>("Achievements");
+            _achievements = UnityEngine.Resources.LoadAll<AchievementSO>("Achievements");
 
             foreach (var achievement in _achievements)
             {

@@ -6,6 +6,9 @@ namespace LORMEVIA.Gameplay.Evolution
     /// </summary>
     public enum EvolutionBranch
     {
+        /// <summary>
+        /// Специальное значение, обозначающее отсутствие ветви.
+        /// </summary>
         None,
         Filtration,
         Predation,

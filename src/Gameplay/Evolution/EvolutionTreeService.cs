@@ -46,7 +46,7 @@ namespace LORMEVIA.Gameplay.Evolution
         public EvolutionTreeService(ResourceService resourceService)
         {
             _resourceService = resourceService;
-            _nodes = Resources.LoadAll<EvolutionNodeSO>("EvolutionNodes");
+            _nodes = UnityEngine.Resources.LoadAll<EvolutionNodeSO>("EvolutionNodes");
             InitializeStarters();
             RecomputeTotals();
         }
