@@ -24,6 +24,8 @@ namespace LORMEVIA.Tests
             Assert.True(Mixer.GetFloat("MusicVolume", out float music));
             Assert.Equal(0f, music, 3);
             Assert.Equal("EntryMainMenuScene", SceneManager.GetActiveScene().name);
+            Assert.Equal(5, G.EvolutionTreeService.AllNodes.Count);
+            Assert.Equal(6, G.AchievementService.AllAchievements.Count);
         }
 
         [Fact]

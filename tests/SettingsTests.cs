@@ -1,0 +1,64 @@
+using System;
+using System.Collections;
+using LORMEVIA.Core;
+using LORMEVIA.Core.Settings;
+using LORMEVIA.Gameplay.Events;
+using TMPro;
+using UnityEngine;
+using UnityEngine.Localization.Settings;
+using UnityEngine.UI;
+using Xunit;
+
+namespace LORMEVIA.Tests
+{
+    public class SettingsTests : Host
+    {
+        private GameObject _screen;
+        private Slider _master, _music;
+        private TMP_Text _masterText, _musicText;
+        private Button _russian, _english;
+
+        private void BuildSettingsScreen()
+        {
+            _screen = Inactive("SettingsScreen");
+            _master = Add<Slider>(_screen);
+            _music = Add<Slider>(_screen);
+            _masterText = Text(_screen);
+            _musicText = Text(_screen);
+            _russian = Button(_screen);
+            _english = Button(_screen);
+            var view = Add<SettingsScreenView>(_screen, ("masterVolumeSlider", _master), ("masterVolumeValueText", _masterText),
+                ("musicVolumeSlider", _music), ("musicVolumeValueText", _musicText));
+            var buttons = Get<IList>(view, "languageButtons");
+            foreach (var (button, code) in new[] { (_russian, "ru"), (_english, "en") })
+            {
+                var entry = Activator.CreateInstance(typeof(SettingsScreenView).GetNestedType("LanguageButton", System.Reflection.BindingFlags.NonPublic), true);
+                Set(entry, "button", button);
+                Set(entry, "localeCode", code);
+                buttons.Add(entry);
+            }
+            _screen.SetActive(true);
+        }
+
+        [Fact]
+        public void LanguageButtonSelectsTheLocaleAndASavedLanguageIsSelectedAtTheNextBoot()
+        {
+            Boot();
+            BuildSettingsScreen();
+            Assert.Equal("ru", LocalizationSettings.SelectedLocale.Identifier.Code);
+            Assert.False(_russian.interactable);
+            Assert.True(_english.interactable);
+
+            _english.onClick.Invoke();
+
+            Assert.Equal("en", G.LocalizationService.CurrentLocale.Identifier.Code);
+            Assert.False(_english.interactable);
+            Assert.True(_russian.interactable);
+            Assert.Equal("Drought", UnityEngine.Resources.Load<GameEventSO>("GameEvents/Drought").DisplayName.GetLocalizedString());
+
+            Boot();
+
+            Assert.Equal("en", LocalizationSettings.SelectedLocale.Identifier.Code);
+        }
+    }
+}
