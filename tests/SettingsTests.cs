@@ -60,5 +60,50 @@ namespace LORMEVIA.Tests
 
             Assert.Equal("en", LocalizationSettings.SelectedLocale.Identifier.Code);
         }
+        [Fact]
+        public void VolumeSlidersShowSetSaveAndReachTheMixer()
+        {
+            PlayerPrefs.SetFloat("settings.masterVolume", 0.5f);
+            PlayerPrefs.SetFloat("settings.musicVolume", 0.25f);
+            PlayerPrefs.Save();
+            Boot();
+            BuildSettingsScreen();
+            Assert.Equal((0.5f, 0.25f), (_master.value, _music.value));
+            Assert.Equal(("50%", "25%"), (_masterText.text, _musicText.text));
+
+            _master.value = 0.1f;
+            _music.value = 0f;
+
+            Assert.Equal(("10%", "0%"), (_masterText.text, _musicText.text));
+            Assert.Equal(0.1f, G.SettingsService.MasterVolume);
+            Assert.Equal(0.1f, PlayerPrefs.GetFloat("settings.masterVolume"));
+            Mixer.GetFloat("MasterVolume", out float master);
+            Mixer.GetFloat("MusicVolume", out float music);
+            Assert.Equal((-20f, -80f), ((float)System.Math.Round(master, 3), music));
+
+            _screen.SetActive(false);
+            Boot();
+
+            Assert.Equal((0.1f, 0f), (G.SettingsService.MasterVolume, G.SettingsService.MusicVolume));
+        }
+
+        [Fact]
+        public void SettingsClampVolumesAndIgnoreAnEmptyOrUnchangedLanguage()
+        {
+            Boot();
+            var settings = G.SettingsService;
+            settings.SetMasterVolume(2f);
+            settings.SetMusicVolume(-1f);
+            Assert.Equal((1f, 0f), (settings.MasterVolume, settings.MusicVolume));
+
+            settings.SetLanguage("en");
+            int changes = 0;
+            settings.LanguageChanged += () => changes++;
+            settings.SetLanguage("");
+            settings.SetLanguage("en");
+
+            Assert.Equal(0, changes);
+            Assert.Equal("en", settings.LanguageCode);
+        }
     }
 }
