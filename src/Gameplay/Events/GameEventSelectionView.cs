@@ -29,7 +29,11 @@ namespace LORMEVIA.Gameplay.Events
         [SerializeField] private TMP_Text noChoiceEffectText;
         [SerializeField] private TMP_Text noChoiceAdaptationText;
 
+        [Header("Звуки выбора")]
+        [SerializeField] private GameEventAudio gameEventAudio;
+
         private GameEventSO _shownEvent;
+        private bool _lastSecondPlayed;
 
         private void OnEnable()
         {
@@ -46,6 +50,10 @@ namespace LORMEVIA.Gameplay.Events
         {
             if (G.GameEventService.Phase != GameEventPhase.Selection) return;
             selectionTimeText.text = $"{Mathf.CeilToInt(G.GameEventService.SelectionTimeRemaining)}с";
+
+            if (_lastSecondPlayed || G.GameEventService.SelectionTimeRemaining > 1f) return;
+            _lastSecondPlayed = true;
+            gameEventAudio.PlaySelectionLastSecond();
         }
 
         private void Refresh()
@@ -66,6 +74,7 @@ namespace LORMEVIA.Gameplay.Events
             // Перестраиваем карточки только для нового события
             if (_shownEvent == currentEvent.CurrentEvent) return;
             _shownEvent = currentEvent.CurrentEvent;
+            _lastSecondPlayed = false;
             Build(_shownEvent);
         }
 
@@ -93,7 +102,11 @@ namespace LORMEVIA.Gameplay.Events
                 var index = i;
                 var card = Instantiate(cardPrefab[index], cardsContainer);
 
-                card.Setup(ev.Strategies[i], () => G.GameEventService.SelectStrategy(index));
+                card.Setup(ev.Strategies[i], () =>
+                {
+                    G.GameEventService.SelectStrategy(index);
+                    gameEventAudio.PlayStrategySelected();
+                });
             }
         }
     }
