@@ -22,13 +22,6 @@ namespace LORMEVIA.Tests
             G.AchievementService.Unlocked += a => _unlocked.Add(a.name);
         }
 
-        private static void Buy(string name)
-        {
-            var node = UnityEngine.Resources.Load<EvolutionNodeSO>("EvolutionNodes/" + name);
-            G.ResourceService.AddAdaptation(node.AdaptationCost);
-            G.EvolutionTreeService.Purchase(node);
-        }
-
         private static void RunEvent(int strategy)
         {
             G.GameEventService.Tick(20f);

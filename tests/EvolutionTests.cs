@@ -21,8 +21,6 @@ namespace LORMEVIA.Tests
             _tree = G.EvolutionTreeService;
         }
 
-        private static EvolutionNodeSO Node(string name) => UnityEngine.Resources.Load<EvolutionNodeSO>("EvolutionNodes/" + name);
-
         private (float, float, float) Stores() => (G.ResourceService.Energy, G.ResourceService.Genetics, G.ResourceService.Adaptation);
 
         [Fact]

@@ -15,17 +15,6 @@ namespace LORMEVIA.Tests
     {
         public GameplayTests() => Boot();
 
-        private static EvolutionNodeSO Node(string name) => UnityEngine.Resources.Load<EvolutionNodeSO>("EvolutionNodes/" + name);
-
-        private static void Buy(params string[] names)
-        {
-            foreach (var name in names)
-            {
-                G.ResourceService.AddAdaptation(Node(name).AdaptationCost);
-                Assert.True(G.EvolutionTreeService.Purchase(Node(name)));
-            }
-        }
-
         /// <summary>Chooses, in a fresh event's selection, the first strategy whose multiplier differs from 1.</summary>
         private static EventStrategyChoice ChooseStrategyWith(System.Func<LORMEVIA.Gameplay.Events.EventStrategy, float> multiplier)
         {
