@@ -89,22 +89,12 @@ namespace LORMEVIA.Tests
             }
 
             Shown(-1);
-            buttons["openPauseButton"].onClick.Invoke();
-            Shown(0);
-            buttons["settingsButton"].onClick.Invoke();
-            Shown(1);
-            buttons["settingsBackButton"].onClick.Invoke();
-            Shown(0);
-            buttons["mainMenuButton"].onClick.Invoke();
-            Shown(2);
-            buttons["mainMenuConfirmNoButton"].onClick.Invoke();
-            Shown(0);
-            buttons["exitButton"].onClick.Invoke();
-            Shown(3);
-            buttons["exitConfirmNoButton"].onClick.Invoke();
-            Shown(0);
-            buttons["returnToGameButton"].onClick.Invoke();
-            Shown(-1);
+            foreach (var (button, screen) in new[] { ("openPauseButton", 0), ("settingsButton", 1), ("settingsBackButton", 0), ("mainMenuButton", 2),
+                         ("mainMenuConfirmNoButton", 0), ("exitButton", 3), ("exitConfirmNoButton", 0), ("returnToGameButton", -1) })
+            {
+                buttons[button].onClick.Invoke();
+                Shown(screen);
+            }
             buttons["exitButton"].onClick.Invoke();
             buttons["exitConfirmYesButton"].onClick.Invoke();
             Assert.True(quit);
