@@ -63,7 +63,8 @@ namespace LORMEVIA.Tests
 
             _events.Tick(0.5f);
             var current = _events.CurrentEvent;
-            Assert.Equal((GameEventPhase.Selection, current.SelectionSeconds), (_events.Phase, _events.SelectionTimeRemaining));
+            Assert.Equal((GameEventPhase.Selection, current.SelectionSeconds, 1f, 1f),
+                (_events.Phase, _events.SelectionTimeRemaining, _events.GeneticsGainMultiplier, _events.OrbSpawnIntervalMultiplier));
 
             _events.Tick(current.SelectionSeconds);
             Assert.Equal((GameEventPhase.Active, current.DurationSeconds), (_events.Phase, _events.ActiveEventTimeRemaining));

@@ -20,12 +20,12 @@ namespace LORMEVIA.Gameplay.Events
         private bool IsActive => Phase == GameEventPhase.Active && CurrentEvent != null;
 
         // Множители к механикам игры.
-        // 1 = без изменений, пока события нет.
-        public float GeneticsGainMultiplier => CurrentEvent != null ? CurrentEvent.GeneticsGainMultiplier : 1f;
+        // 1 = без изменений, пока событие не активно.
+        public float GeneticsGainMultiplier => IsActive ? CurrentEvent.GeneticsGainMultiplier : 1f;
 
-        public float OrbSpawnIntervalMultiplier => CurrentEvent != null ? CurrentEvent.OrbSpawnIntervalMultiplier : 1f;
+        public float OrbSpawnIntervalMultiplier => IsActive ? CurrentEvent.OrbSpawnIntervalMultiplier : 1f;
 
-        public float EnergyPerOrbMultiplier => CurrentEvent != null ? CurrentEvent.EnergyPerOrbMultiplier : 1f;
+        public float EnergyPerOrbMultiplier => IsActive ? CurrentEvent.EnergyPerOrbMultiplier : 1f;
 
         // Влияние выбранной стратегии (пока 1, когда стратегия ещё не
         // выбрана - так события без стратегий работают без изменений).
