@@ -67,7 +67,8 @@ namespace LORMEVIA.Gameplay.Events
 
             if (currentEvent == null) return;
 
-            var timeRemaining = Mathf.CeilToInt(G.GameEventService.ActiveEventTimeRemaining);
+            var timeRemaining = Mathf.CeilToInt(G.GameEventService.Phase == GameEventPhase.Selection
+                ? G.GameEventService.SelectionTimeRemaining : G.GameEventService.ActiveEventTimeRemaining);
             timeRemainingText.text = $"{timeRemaining}с";
         }
 

@@ -32,21 +32,11 @@ namespace LORMEVIA.Gameplay.Events
             strategyCardImage.sprite = strategy.Icon;
             strategyCardImage.enabled = strategy.Icon != null;
 
-            if (strategy.Description != null)
-                SetLine(strategyDescription, strategy.Description.GetLocalizedString());
-
-            if (strategy.TemporaryEffect1 != null)
-                SetLine(temporary1Text, strategy.TemporaryEffect1.GetLocalizedString());
-
-            if (strategy.TemporaryEffect2 != null)
-                SetLine(temporary2Text, strategy.TemporaryEffect2.GetLocalizedString());
-
-            if (strategy.PermanentConsequence1 != null)
-                SetLine(permanent1Text, strategy.PermanentConsequence1.GetLocalizedString());
-
-            if (strategy.PermanentConsequence2 != null)
-                SetLine(permanent2Text, strategy.PermanentConsequence2.GetLocalizedString());
-
+            SetLine(strategyDescription, strategy.Description?.GetLocalizedString());
+            SetLine(temporary1Text, strategy.TemporaryEffect1?.GetLocalizedString());
+            SetLine(temporary2Text, strategy.TemporaryEffect2?.GetLocalizedString());
+            SetLine(permanent1Text, strategy.PermanentConsequence1?.GetLocalizedString());
+            SetLine(permanent2Text, strategy.PermanentConsequence2?.GetLocalizedString());
             SetLine(impulseText, BuildImpulseLine(strategy));
 
             adaptationPointsText.text = $"{strategy.AdaptationPoints}";

@@ -25,8 +25,12 @@ namespace LORMEVIA.Gameplay.Evolution
         [SerializeField] private Color _availableColor = new Color(0.2f, 0.7f, 0.3f);
         [SerializeField] private Color _purchasedColor = new Color(0.2f, 0.4f, 0.8f);
 
+        // Собственный спрайт фона, под резервную заливку цветом.
+        private Sprite _fallbackSprite;
+
         private void Awake()
         {
+            _fallbackSprite = _background.sprite;
             _button.onClick.AddListener(OnClicked);
         }
 
@@ -82,6 +86,7 @@ namespace LORMEVIA.Gameplay.Evolution
             }
             else
             {
+                _background.sprite = _fallbackSprite;
                 _background.color = state switch
                 {
                     EvolutionNodeState.Locked => _lockedColor,

@@ -48,11 +48,10 @@ namespace _Project.UI_Scripts
         private void ScaleDown()
         {
             Debug.Log("Scale Down");
-            // The limit is checked before stepping, so with the defaults 1.0 reaches about 0.5
-            // after ten presses of 0.05 and the next press is ignored.
+            // The step stops at minScale, so a step that does not divide the range ends exactly there.
             if (_currentScale <= minScale)
                 return;
-            _currentScale -= scaleStep;
+            _currentScale = Mathf.Max(minScale, _currentScale - scaleStep);
             treePanel.localScale = new Vector3(_currentScale, _currentScale, _currentScale);
             UpdateTextScale();
         }
@@ -62,7 +61,7 @@ namespace _Project.UI_Scripts
             Debug.Log("Scale Up");
             if (_currentScale >= maxScale)
                 return;
-            _currentScale += scaleStep;
+            _currentScale = Mathf.Min(maxScale, _currentScale + scaleStep);
             treePanel.localScale = new Vector3(_currentScale, _currentScale, _currentScale);
             UpdateTextScale();
         }
