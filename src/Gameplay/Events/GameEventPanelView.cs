@@ -20,7 +20,7 @@ namespace LORMEVIA.Gameplay.Events
         [SerializeField] private AudioClip eventSpawnSound;
         [SerializeField] private AudioClip strategySelectSound;
 
-        private int _stategyDuration = 20;
+        private int _strategyDuration = 20;
         private int _eventDuration = 10;
 
         private int _eventCountdown;

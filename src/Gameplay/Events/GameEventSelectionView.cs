@@ -58,9 +58,9 @@ namespace LORMEVIA.Gameplay.Events
 
         private void Refresh()
         {
-            var currentEvent = G.GameEventService;
+            var gameEventService = G.GameEventService;
 
-            var shouldShow = currentEvent.Phase == GameEventPhase.Selection && currentEvent.CurrentEvent != null;
+            var shouldShow = gameEventService.Phase == GameEventPhase.Selection && gameEventService.CurrentEvent != null;
 
             screenRoot.SetActive(shouldShow);
 
@@ -72,8 +72,8 @@ namespace LORMEVIA.Gameplay.Events
             }
 
             // Перестраиваем карточки только для нового события
-            if (_shownEvent == currentEvent.CurrentEvent) return;
-            _shownEvent = currentEvent.CurrentEvent;
+            if (_shownEvent == gameEventService.CurrentEvent) return;
+            _shownEvent = gameEventService.CurrentEvent;
             _lastSecondPlayed = false;
             Build(_shownEvent);
         }

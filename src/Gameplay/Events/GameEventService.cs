@@ -69,7 +69,7 @@ namespace LORMEVIA.Gameplay.Events
 
                     if (SelectionTimeRemaining <= 0)
                     {
-                        ResolveNoChoise();
+                        ResolveNoChoice();
                     }
                     break;
 
@@ -119,7 +119,7 @@ namespace LORMEVIA.Gameplay.Events
             Changed?.Invoke();
         }
 
-        private void ResolveNoChoise()
+        private void ResolveNoChoice()
         {
             G.ResourceService.AddAdaptation(CurrentEvent.NoChoiceAdaptationPoints);
             AdaptationPointsAwarded?.Invoke(CurrentEvent.NoChoiceAdaptationPoints);

@@ -169,7 +169,6 @@ namespace LORMEVIA.Gameplay.Evolution
 
         private void RefreshResourceRequirements(EvolutionNodeSO node)
         {
-            var resources = G.ResourceService;
             _energyCostText.text = NumberFormat.Compact(node.EnergyCost);
             _geneticsCostText.text = NumberFormat.Compact(node.GeneticsCost);
             _adaptationCostText.text = NumberFormat.Compact(G.EvolutionTreeService.GetEffectiveAdaptationCost(node));

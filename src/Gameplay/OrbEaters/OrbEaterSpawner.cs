@@ -64,17 +64,17 @@ namespace LORMEVIA.Gameplay.OrbEaters
         {
             var events = G.GameEventService;
             
-            GameObject orbGO = Instantiate(orbEaterPrefab, spawnArea);
-            RectTransform orbRect = (RectTransform)orbGO.transform;
-            orbRect.sizeDelta = orbEaterSize;
-            orbRect.anchoredPosition = GetRandomPositionInArea();
+            GameObject orbEaterGO = Instantiate(orbEaterPrefab, spawnArea);
+            RectTransform orbEaterRect = (RectTransform)orbEaterGO.transform;
+            orbEaterRect.sizeDelta = orbEaterSize;
+            orbEaterRect.anchoredPosition = GetRandomPositionInArea();
 
-            OrbEater orbEater = orbGO.GetComponent<OrbEater>();
+            OrbEater orbEater = orbEaterGO.GetComponent<OrbEater>();
             // The speed multiplier is applied once at spawn, so later changes to it affect only
             // new creatures.
             orbEater.Initialize(spawnArea, movementSpeed * events.OrganismSpeedStrategyMultiplier, orbEaterSize, eatDistance);
 
-            var image = orbGO.GetComponent<Image>();
+            var image = orbEaterGO.GetComponent<Image>();
             if (image != null)
                 image.sprite = orbEaterSprite;
 
